@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BlockSprite  {
+
+    public Sprite sprite;
+    
+}

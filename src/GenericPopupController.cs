@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GenericPopupController : MonoBehaviour 
+{
+	public GenericPopup.PopupMessage popupMessage;
+	
+	public void Show()
+	{
+		GenericPopup.Show(popupMessage);
+	}
+}

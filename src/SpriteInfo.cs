@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpriteInfo {
+    public Sprite sprite;
+    public Vector2 offset;
+}
