@@ -50,8 +50,8 @@ public class FBManager : MonoBehaviour {
       HandleResult
       );
     } else {
-      globalCallback = ShareOnWall;
-      Login(ShareOnWall);
+      globalCallback = ShareFBByWinning;
+      Login(ShareFBByWinning);
     }
   }
   public void ShareOnWall() {

@@ -3,8 +3,19 @@ using DG.Tweening;
 using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 
-public class SettingsPausePopUpController : MonoBehaviour 
+public class SettingsPopupController : MonoBehaviour 
 {
+	// Delegate
+	public event System.Action<bool> OnIsActiveChangedChanged {
+		add { IsActiveChanged += value;}
+		remove {IsActiveChanged -= value;}
+	}
+	private System.Action<bool> IsActiveChanged;
+
+	// Instance
+	static SettingsPopupController instance = null;
+	public static SettingsPopupController Instance { get { return instance; }  }
+
 	public Transform holder;
 
 	public float showPosition;
@@ -16,6 +27,11 @@ public class SettingsPausePopUpController : MonoBehaviour
 	public LosePopupController losePopupController;
 
 	public GameObject clickBlocker;
+
+	void Awake ()
+	{
+		instance = this;
+	}
 
 	void Start () 
 	{
@@ -32,6 +48,10 @@ public class SettingsPausePopUpController : MonoBehaviour
 
 		clickBlocker.SetActive(true);
 
+		if (IsActiveChanged != null) {
+			IsActiveChanged(true);
+		}
+
 		MasterAudio.PlaySound ("Popup");
 	}
 
@@ -42,6 +62,10 @@ public class SettingsPausePopUpController : MonoBehaviour
 		holder.DOLocalMoveY(hidePosition,0.5f);
 
 		clickBlocker.SetActive(false);
+
+		if (IsActiveChanged != null) {
+			IsActiveChanged(false);
+		}
 		MasterAudio.PlaySound ("PopOut");
 	}
 

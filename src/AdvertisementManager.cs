@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AdvertisementManager : MonoBehaviour
+{
+	public class BoolWrap
+	{
+		public bool value;
+	}
+}

@@ -1,0 +1,5 @@
+public enum GameScreen {
+    Title,
+    LevelSelect,
+    GameplayScene
+}
