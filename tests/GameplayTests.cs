@@ -15,7 +15,7 @@ public class GameplayTests {
         Assert.Contains("♪ MoonGemCollects", Game.Run("block 0 2"));
         Assert.Contains("  0: 0\n", Game.Run("wait 1;look"));
         Game.Run("block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5");
-        Assert.Contains("  2: 1 1\n  3: 0 0\n", Game.Run("look").Replace("0 0\ntap", "0 0\n"));
+        Assert.Contains("  2: 1 1\n  3: 0 0\n", Game.Run("look"));
         Assert.Contains("  0: 0\n  1: 0 0\n", Game.Run("block 1 0;block 1 0;wait 1.5;look"));
         Game.Run("block 0 0;block 0 0;wait 1");
         Assert.False(Game.Find<CollapseCore>().isTimerOn);
@@ -44,6 +44,7 @@ public class GameplayTests {
         Assert.Contains("♪ hurryup", hurry);
         Assert.Equal(2, core.GetStarLevel());
         Assert.Contains("StarFill3: 0% full", Game.Run("look"));
+        Assert.InRange(Game.Find<TimerDisplayController>().clockHandle.localRotation.eulerAngles.z, 205, 220);
         Game.Run("wait 28");
         Assert.Equal(1, core.GetStarLevel());
         string timeOut = Game.Run("wait 28.2;look");

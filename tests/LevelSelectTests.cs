@@ -13,6 +13,7 @@ public class LevelSelectTests {
         Assert.Contains("level 2: open, sparkling", shown);
         Assert.Contains("levels 3-36: locked", shown);
         Assert.Contains("playerLevelText: 1", shown);
+        Assert.True(Game.Named("ScrollClouds").transform.position.y > -300);
         Game.Run("tap Level3;wait 0.5");
         Assert.False(PlayGamePopUpController.Instance.holder.gameObject.activeSelf);
         Assert.Contains("level 2: open\n", Game.Run("tap Settings;wait 0.6;look"));
