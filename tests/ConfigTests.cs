@@ -78,10 +78,9 @@ public class ConfigTests {
         Game.Start("TestEnergy");
         PlayerLevelStarsController slots = new GameObject("Slots").AddComponent<PlayerLevelStarsController>();
         slots.PlayerLevelStars = Enumerable.Range(0, 3).Select(i => new GameObject("Slot").transform).ToArray();
-        foreach (Transform slot in slots.PlayerLevelStars) {
-            slot.SetParent(slots.transform);
-            slot.localPosition = new Vector3(slot.parent.childCount, 0);
-            slot.gameObject.SetActive(false);
+        for (int i = 0; i < 3; i++) {
+            slots.PlayerLevelStars[i].localPosition = new Vector3(i + 1, 0);
+            slots.PlayerLevelStars[i].gameObject.SetActive(false);
         }
         List<bool> answers = new List<bool>();
         slots.Initialize(1);

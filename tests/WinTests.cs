@@ -28,7 +28,7 @@ public class WinTests {
             Assert.Contains("levelHeaderText: LEVEL 5", played);
             Assert.Contains("♪ You Win", played);
             if (ending == 1) Assert.True(Game.Named("Jose").activeSelf);
-            else if (ending == 5) Assert.False(Flag("isPlywood") || Flag("isRogelio") || Flag("isTable") || Flag("isLadder") || Game.Named("Jose").activeSelf);
+            else if (ending == 5) Assert.True(Game.Named("LolaNidora").GetComponent<Animator>().GetBool("isLevelEnd") && !Game.Named("Jose").activeSelf);
             else Assert.True(Flag(endings[ending]));
         }
         Assert.Equal("Rogelio1", GetYayaParentAfterRogelioEnding());

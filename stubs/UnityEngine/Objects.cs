@@ -151,8 +151,6 @@ namespace UnityEngine {
         public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent { get { return parentValue; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public Vector3 lossyScale {
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
@@ -187,7 +185,7 @@ namespace UnityEngine {
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect { get { return new Rect(sizeDelta.x, sizeDelta.y); } }
     }
 
     public class ScriptableObject : Object { }

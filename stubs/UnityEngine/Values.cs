@@ -64,12 +64,10 @@ namespace UnityEngine {
     }
 
     public struct Rect {
-        public float x;
-        public float y;
         public float width;
         public float height;
 
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float width, float height) { this.width = width; this.height = height; }
     }
 
     public static class Mathf {
