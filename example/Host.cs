@@ -45,9 +45,16 @@ public static class Host {
         return Math.Abs(t.position.x) < 1000 && Math.Abs(t.position.y) < 1000;
     }
 
-    // Level buttons and match icons are shown by a line of their own.
+    // Level buttons, match icons and blocks are shown by a line of their own.
     static bool InTile(Transform t) {
-        return t.parent != null && (t.parent.GetComponent<LevelButtonController>() != null || t.parent.GetComponent<MatchThingIcon>() != null);
+        return t.parent != null && (t.parent.GetComponent<LevelButtonController>() != null
+            || t.parent.GetComponent<MatchThingIcon>() != null || t.parent.GetComponent<CollapseNode>() != null);
+    }
+
+    // A block's id, its step label (the debugger's block steps) and * when selected.
+    static string BlockLabel(CollapseNode node) {
+        Text step = node.GetComponentsInChildren<Text>().FirstOrDefault();
+        return node.id + (step == null ? string.Empty : "/" + step.text) + (node.isSelected ? "*" : string.Empty);
     }
 
     // A button or toggle can be tapped while it is active, shown and on the screen.
@@ -117,8 +124,7 @@ public static class Host {
         if (core != null && core.collapseNodes != null) {
             Console.WriteLine("board (columns bottom-up, * selected):");
             for (int x = 0; x < core.collapseNodes.Count; x++) {
-                Console.WriteLine("  " + x + ": " + string.Join(" ", core.collapseNodes[x].Where(n => n != null)
-                    .Select(n => n.id + (n.isSelected ? "*" : string.Empty))));
+                Console.WriteLine("  " + x + ": " + string.Join(" ", core.collapseNodes[x].Where(n => n != null).Select(BlockLabel)));
             }
         }
         Console.WriteLine("tap: " + string.Join(", ", Tappables().Select(b => b is Toggle t ? b.name + (t.isOn ? " [on]" : " [off]") : b.name)));
