@@ -21,6 +21,39 @@ public class ConfigTests {
     }
 
     [Fact]
+    public void EveryShippedLevelCanBeCleared() {
+        foreach (LevelModel level in LevelConfig.instance.levels) {
+            List<List<int>> board = LevelModel.Duplicate(level).GetLevelData().Select(c => c.nodeList.Select(n => n.id).ToList()).ToList();
+            Assert.True(level.blockNodes.Any(node => node.destroyOnce) || Clearable(board, new HashSet<string>()), "level " + level.id);
+        }
+    }
+
+    // Tries each group of two or more touching same ids, as the board collapses them, until the board is empty.
+    static bool Clearable(List<List<int>> board, HashSet<string> tried) {
+        if (board.Count == 0) return true;
+        if (!tried.Add(string.Join("|", board.Select(column => string.Concat(column))))) return false;
+        HashSet<(int, int)> seen = new HashSet<(int, int)>();
+        for (int x = 0; x < board.Count; x++) {
+            for (int y = 0; y < board[x].Count; y++) {
+                List<(int, int)> group = new List<(int, int)>();
+                Stack<(int, int)> next = new Stack<(int, int)>();
+                if (seen.Add((x, y))) next.Push((x, y));
+                while (next.Count > 0) {
+                    (int gx, int gy) = next.Pop();
+                    group.Add((gx, gy));
+                    foreach ((int nx, int ny) in new[] { (gx + 1, gy), (gx - 1, gy), (gx, gy + 1), (gx, gy - 1) }) {
+                        if (nx >= 0 && nx < board.Count && ny >= 0 && ny < board[nx].Count && board[nx][ny] == board[x][y] && seen.Add((nx, ny))) next.Push((nx, ny));
+                    }
+                }
+                if (group.Count < 2) continue;
+                List<List<int>> after = board.Select((column, cx) => column.Where((id, cy) => !group.Contains((cx, cy))).ToList()).Where(column => column.Count > 0).ToList();
+                if (Clearable(after, tried)) return true;
+            }
+        }
+        return false;
+    }
+
+    [Fact]
     public void GenerationRepeatsForTheSameSeedSkipsDestroyOnceTypesAndDuplicatesShareNoLists() {
         LevelModel level = new LevelModel { blocksLocationSeed = 7, maxTypes = 4, levelShape = new List<int> { 4, 5, 3, 6 } };
         level.blockNodes = Enumerable.Range(0, 4).Select(i => new BlockNode { destroyOnce = i == 1 }).ToList();
