@@ -33,6 +33,14 @@ public class CollapseCoreTests {
         return counted;
     }
 
+    // Taps a block twice, then lets blocks fall and empty columns close, as the scene's Collapsed coroutine does.
+    static void Crush(CollapseCore core, int x, int y) {
+        core.WillSelect(core.collapseNodes[x][y]);
+        core.Collapse(core.collapseNodes[x][y]);
+        core.ReorderBlocksY();
+        core.ReorderBlocksX();
+    }
+
     static string Selected(CollapseCore core) {
         return string.Join(" ", core.collapseNodes.Select(column => string.Concat(column.Select(n => n.isSelected ? "*" : "."))));
     }
@@ -61,18 +69,12 @@ public class CollapseCoreTests {
         CollapseCore core = Board("12", "1", "33");
         core.Collapse(core.collapseNodes[0][0]);
         Assert.Equal(0, collapsed);
-        core.WillSelect(core.collapseNodes[0][0]);
-        core.Collapse(core.collapseNodes[0][0]);
+        Crush(core, 0, 0);
         Assert.Equal(1, collapsed);
-        core.ReorderBlocksY();
-        core.ReorderBlocksX();
         Assert.Equal(new[] { "2", "33" }, core.collapseNodes.Select(column => string.Concat(column.Select(n => n.id))));
 
         core.DetermineMatches();
-        core.WillSelect(core.collapseNodes[1][0]);
-        core.Collapse(core.collapseNodes[1][0]);
-        core.ReorderBlocksY();
-        core.ReorderBlocksX();
+        Crush(core, 1, 0);
         core.DetermineMatches();
         Assert.Equal(1, failed);
         Assert.False(core.isTimerOn);
@@ -85,10 +87,7 @@ public class CollapseCoreTests {
         core.WillSelect(core.collapseNodes[0][0]);
         Assert.Equal("..", Selected(core));
         core.isTimerOn = true;
-        core.WillSelect(core.collapseNodes[0][0]);
-        core.Collapse(core.collapseNodes[0][0]);
-        core.ReorderBlocksY();
-        core.ReorderBlocksX();
+        Crush(core, 0, 0);
         core.DetermineMatches();
         Assert.Equal(1, completed);
         Assert.Equal(0, failed);

@@ -169,14 +169,14 @@ namespace UnityEngine {
             if (mb.enabled && Live(mb)) Call(mb, "OnEnable");
         }
 
-        internal static List<Component> ActiveBehaviours(GameObject go) {
+        internal static List<Component> ActiveComponents(GameObject go) {
             if (!go.inScene || !go.activeInHierarchy) return new List<Component>();
             return go.GetComponentsInChildren<Component>().ToList();
         }
 
         internal static void ActiveChanged(GameObject go, List<Component> before) {
             if (!go.inScene || building) return;
-            List<Component> after = ActiveBehaviours(go);
+            List<Component> after = ActiveComponents(go);
             foreach (Component c in before.Except(after)) {
                 if (c is MonoBehaviour mb && mb.awoken) {
                     mb.coroutines.Clear();

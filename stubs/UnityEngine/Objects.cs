@@ -54,7 +54,7 @@ namespace UnityEngine {
 
         public void SetActive(bool value) {
             if (value == activeSelfValue) return;
-            List<Component> before = Engine.ActiveBehaviours(this);
+            List<Component> before = Engine.ActiveComponents(this);
             activeSelfValue = value;
             Engine.ActiveChanged(this, before);
         }
