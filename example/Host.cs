@@ -131,5 +131,6 @@ public static class Host {
         List<string> muted = MasterAudio.Groups.Where(g => g.isMuted).Select(g => g.name).ToList();
         if (MasterAudio.PlaylistMuted) muted.Add("playlist");
         if (muted.Count > 0) Console.WriteLine("muted: " + string.Join(", ", muted));
+        if (MasterAudio.PlaylistStopped) Console.WriteLine("music: stopped");
     }
 }

@@ -8,7 +8,6 @@ namespace DarkTonic.MasterAudio {
     public class MasterAudioGroup {
         public string name;
         public bool isMuted;
-        public bool isPaused;
     }
 
     public static class MasterAudio {
@@ -28,14 +27,12 @@ namespace DarkTonic.MasterAudio {
         }
 
         public static void PlaySound(string sType) {
-            MasterAudioGroup group = GrabGroup(sType);
-            group.isPaused = false;
-            if (!group.isMuted) Console.WriteLine("♪ " + sType);
+            if (!GrabGroup(sType).isMuted) Console.WriteLine("♪ " + sType);
         }
 
         public static void MuteGroup(string sType) { GrabGroup(sType).isMuted = true; }
         public static void UnmuteGroup(string sType) { GrabGroup(sType).isMuted = false; }
-        public static void PauseSoundGroup(string sType) { GrabGroup(sType).isPaused = true; }
+        public static void PauseSoundGroup(string sType) { GrabGroup(sType); }
         public static void MutePlaylist() { PlaylistMuted = true; }
         public static void UnmutePlaylist() { PlaylistMuted = false; }
         public static void StopPlaylist() { PlaylistStopped = true; }
