@@ -23,9 +23,12 @@ namespace DG.Tweening {
         internal Func<Action<float>> begin;
         Action<float> apply;
 
+        // A tween whose target is destroyed ends without calling its OnComplete.
+        internal bool Lost() { return target is UnityEngine.Object obj && obj == null; }
+
         // Runs the tween for dt seconds; true once it has ended.
         internal virtual bool Step(float dt) {
-            if (target is UnityEngine.Object obj && obj == null) return true;
+            if (Lost()) return true;
             elapsed += dt;
             if (elapsed < delay) return false;
             if (apply == null) apply = begin();
@@ -61,6 +64,7 @@ namespace DG.Tweening {
 
         internal override bool Step(float dt) {
             while (tweens.Count > 0) {
+                if (tweens[0].Lost()) return true;
                 if (!tweens[0].Step(dt)) return false;
                 tweens.RemoveAt(0);
                 dt = 0;
@@ -122,21 +126,25 @@ namespace DG.Tweening {
             return TweenRunner.Add(new Tweener { target = target, duration = duration, begin = begin });
         }
 
-        static Tweener Move(Transform t, float duration, Func<Vector3, Vector3> end) {
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) {
             return To(t, duration, () => {
-                Vector3 from = t.localPosition, to = end(from);
-                return p => t.localPosition = Vector3.LerpUnclamped(from, to, p);
+                Vector3 from = t.localPosition;
+                return p => t.localPosition = Vector3.LerpUnclamped(from, endValue, p);
             });
         }
 
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) {
-            return Move(t, duration, from => endValue);
-        }
+        // The one-axis moves leave the other axes as they are at each step.
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) {
-            return Move(t, duration, from => new Vector3(endValue, from.y, from.z));
+            return To(t, duration, () => {
+                float from = t.localPosition.x;
+                return p => t.localPosition.x = from + (endValue - from) * p;
+            });
         }
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) {
-            return Move(t, duration, from => new Vector3(from.x, endValue, from.z));
+            return To(t, duration, () => {
+                float from = t.localPosition.y;
+                return p => t.localPosition.y = from + (endValue - from) * p;
+            });
         }
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) {

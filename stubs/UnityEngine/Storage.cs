@@ -14,7 +14,8 @@ namespace UnityEngine {
             get {
                 if (values == null) {
                     values = File.Exists(FileName)
-                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FileName))
+                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FileName),
+                            new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
                         : new Dictionary<string, object>();
                 }
                 return values;
