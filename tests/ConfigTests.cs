@@ -20,6 +20,18 @@ public class ConfigTests {
         Assert.All(BlockConfig.instance.blocks, block => Assert.Null(block.GetBlockSprite(0).sprite));
     }
 
+    // The level-up popup reads the row of the player level before each level-up.
+    [Fact]
+    public void AllTheLevelsStarsLevelThePlayerUpOnlyFromARowTheConfigHolds() {
+        Game.Start("Splash");
+        IPlayer player = GameCore.PlayerProperties;
+        for (int star = 0; star < 3 * LevelConfig.instance.levels.Count; star++) {
+            int before = player.PlayerLevel;
+            player.PlayerStarExperience++;
+            if (player.PlayerLevel > before) Assert.InRange(before, 1, BrivaLiaConfig.instance.levelRow.Count - 1);
+        }
+    }
+
     [Fact]
     public void EveryShippedLevelCanBeCleared() {
         foreach (LevelModel level in LevelConfig.instance.levels) {
