@@ -62,8 +62,20 @@ public static class Host {
         return b.gameObject.activeInHierarchy && b.enabled && Shown(b.transform) && OnScreen(b.transform);
     }
 
+    // The popups' full-screen blockers: a shown one stops the taps on all that is drawn beneath it.
+    static readonly string[] Blockers = { "PlayBlackBackground", "ClickBlocker", "TutorialBlackBG", "LevelUpBlackBG" };
+
+    // The objects that a tap can reach: those drawn (depth first, the debugger's panel last) above the top
+    // shown blocker.
+    static List<GameObject> Reachable() {
+        List<GameObject> drawn = Engine.SceneObjects().Where(go => go.transform.parent == null)
+            .OrderBy(go => go.GetComponent<KCDebugger>() != null)
+            .SelectMany(go => go.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToList();
+        return drawn.Skip(drawn.FindLastIndex(go => Blockers.Contains(go.name)) + 1).ToList();
+    }
+
     static List<Behaviour> Tappables() {
-        return Engine.SceneObjects().SelectMany(go => new Behaviour[] { go.GetComponent<Button>(), go.GetComponent<Toggle>() })
+        return Reachable().SelectMany(go => new Behaviour[] { go.GetComponent<Button>(), go.GetComponent<Toggle>() })
             .Where(b => b != null && b.GetComponent<CollapseNode>() == null && Tappable(b)).ToList();
     }
 
@@ -81,8 +93,8 @@ public static class Host {
     static void Block(int x, int y) {
         CollapseCore core = UnityEngine.Object.FindObjectOfType<CollapseCore>();
         if (core == null || x < 0 || x >= core.collapseNodes.Count || y < 0 || y >= core.collapseNodes[x].Count
-            || core.collapseNodes[x][y] == null) {
-            Console.WriteLine("No block at " + x + " " + y);
+            || core.collapseNodes[x][y] == null || !Reachable().Contains(core.collapseNodes[x][y].gameObject)) {
+            Console.WriteLine("No block to tap at " + x + " " + y);
             return;
         }
         Engine.Post(core.collapseNodes[x][y].GetComponent<Button>().onClick.Invoke);
@@ -96,9 +108,14 @@ public static class Host {
             Text text = go.GetComponent<Text>();
             Image image = go.GetComponent<Image>();
             if (text != null && text.enabled && text.text != string.Empty && text.color.a > 0) {
-                Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " "));
+                string colour = text.color.r + text.color.g + text.color.b < 3 ? " (" + ColourName(text.color) + ")" : string.Empty;
+                Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " ") + colour);
             } else if (image != null && image.sprite != null && image.GetComponent<Button>() == null) {
                 Console.WriteLine("  " + go.name + ": [" + image.sprite.name + "]");
+            }
+            // The blocks' own particles carry Sparkles, which the blocks colour; the others get a line.
+            if (go.GetComponent<ParticleSystem>() != null && go.name != "Sparkles" && go.transform.FindChild("Sparkles") == null) {
+                Console.WriteLine("  " + go.name + ": particles playing");
             }
             StarFillController fill = go.GetComponent<StarFillController>();
             if (fill != null) Console.WriteLine("  " + go.name + ": " + Math.Round(fill.fillPercentage * 100) + "% full");
@@ -118,7 +135,8 @@ public static class Host {
         }
         if (locked.Count > 0) Console.WriteLine("  levels " + locked.Min() + "-" + locked.Max() + ": locked");
         foreach (MatchThingIcon icon in shown.Select(go => go.GetComponent<MatchThingIcon>()).Where(i => i != null)) {
-            Console.WriteLine("  " + icon.name + ": id " + icon.id + " step " + icon.step + (icon.isHighlighted ? ", highlighted" : string.Empty));
+            Console.WriteLine("  " + icon.name + ": text " + icon.text.text + ", " + ColourName(icon.GetComponent<Image>().color) + ", id " + icon.id
+                + " step " + icon.step + (icon.isHighlighted ? ", highlighted" : string.Empty));
         }
         CollapseCore core = UnityEngine.Object.FindObjectOfType<CollapseCore>();
         if (core != null && core.collapseNodes != null) {
@@ -132,5 +150,14 @@ public static class Host {
         if (MasterAudio.PlaylistMuted) muted.Add("playlist");
         if (muted.Count > 0) Console.WriteLine("muted: " + string.Join(", ", muted));
         if (MasterAudio.PlaylistStopped) Console.WriteLine("music: stopped");
+    }
+
+    // The colour's name by its hue: white, grey or black when it has little.
+    static string ColourName(Color c) {
+        float max = Math.Max(c.r, Math.Max(c.g, c.b)), range = max - Math.Min(c.r, Math.Min(c.g, c.b));
+        if (range < 0.2f) return max > 0.8f ? "white" : max < 0.2f ? "black" : "grey";
+        float hue = 60 * (max == c.r ? (c.g - c.b) / range : max == c.g ? 2 + (c.b - c.r) / range : 4 + (c.r - c.g) / range);
+        hue = (hue + 360) % 360;
+        return hue < 20 ? "red" : hue < 70 ? "yellow" : hue < 160 ? "green" : hue < 250 ? "blue" : hue < 330 ? "purple" : "red";
     }
 }

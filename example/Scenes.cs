@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -40,7 +41,8 @@ public static class Scenes {
 
         CreditsRollHolderController credits = Add<CreditsRollHolderController>("CreditsPanel", null, 0, 0, false);
         CreditRollController roll = Add<CreditRollController>("CreditRoll", credits.transform);
-        roll.creditsRoll = Label("credits", roll.transform, "Kalye Crush. A puzzle game for the Kalye Serye lovers. Thanks for playing!").transform;
+        roll.creditsRoll = credits.transform;
+        Label("credits", credits.transform, "Kalye Crush. A puzzle game for the Kalye Serye lovers. Thanks for playing!");
         roll.startPosition = -300;
         roll.endPosition = 300;
         roll.speed = 10;
@@ -49,31 +51,15 @@ public static class Scenes {
         Btn("CloseCredits", credits.transform, () => credits.gameObject.SetActive(false));
     }
 
+    // Drawn in the order built: a popup's blocker stops the taps on what was built before it.
     static void LevelSelect() {
         Core();
         Clouds();
-        Popup();
         EnergyHud(true);
         Fill(Add<PlayerLevelHUDController>("PlayerLevelHUD", null, -800, 450));
         LevelSelectScreenController screen = Add<LevelSelectScreenController>("LevelSelectScreen");
         Btn("Back", screen.transform, screen.OnBackButtonClicked);
-        SettingsPopupController settings = Settings(null);
-        Btn("Settings", null, settings.Show);
-
-        PlayGamePopUpController play = Add<PlayGamePopUpController>("PlayPopup");
-        play.tweenSpeed = 0.3f;
-        play.blackBackground = Add<Image>("PlayBlackBackground", play.transform, 0, 0, false);
-        play.holder = (RectTransform)Obj("PlayHolder", play.transform, 0, 0, false).transform;
-        Fill(play, play.holder);
-        play.starIcons = Enumerable.Range(1, 3).Select(k => Star("PlayStar" + k, play.holder).gameObject).ToArray();
-        play.playButton = Btn("Play", play.holder, play.OnPlayButtonClicked);
-        play.playButtonObject = play.playButton.gameObject;
-        Button disabledPlay = Btn("DisabledPlay", play.holder);
-        GenericPopupController notEnoughEnergy = disabledPlay.gameObject.AddComponent<GenericPopupController>();
-        notEnoughEnergy.popupMessage = new GenericPopup.PopupMessage { message = "Not enough energy to play this level." };
-        disabledPlay.onClick.AddListener(notEnoughEnergy.Show);
-        play.disablePlayButton = disabledPlay.gameObject;
-        Btn("Close", play.holder, play.Hide);
+        Button settingsButton = Btn("Settings", null);
 
         RectTransform scrollView = (RectTransform)Obj("ScrollView").transform;
         CloudController scrollClouds = Add<CloudController>("ScrollClouds", null, 0, -300);
@@ -92,13 +78,30 @@ public static class Scenes {
             level.gotStarSprite = Art("gotStar");
             level.particle = Obj("Sparkle", button.transform, 0, 0, false);
         }
+
+        PlayGamePopUpController play = Add<PlayGamePopUpController>("PlayPopup");
+        play.tweenSpeed = 0.3f;
+        play.blackBackground = Add<Image>("PlayBlackBackground", play.transform, 0, 0, false);
+        play.holder = (RectTransform)Obj("PlayHolder", play.transform, 0, 0, false).transform;
+        Fill(play, play.holder);
+        play.starIcons = Enumerable.Range(1, 3).Select(k => Star("PlayStar" + k, play.holder).gameObject).ToArray();
+        play.playButton = Btn("Play", play.holder, play.OnPlayButtonClicked);
+        play.playButtonObject = play.playButton.gameObject;
+        Button disabledPlay = Btn("DisabledPlay", play.holder);
+        GenericPopupController notEnoughEnergy = disabledPlay.gameObject.AddComponent<GenericPopupController>();
+        notEnoughEnergy.popupMessage = new GenericPopup.PopupMessage { message = "Not enough energy to play this level." };
+        disabledPlay.onClick.AddListener(notEnoughEnergy.Show);
+        play.disablePlayButton = disabledPlay.gameObject;
+        Btn("Close", play.holder, play.Hide);
+
+        settingsButton.onClick.AddListener(Settings(null).Show);
+        Popup();
     }
 
     static void Gameplay() {
         Core();
         Add<Camera>("MainCamera");
         Clouds();
-        Popup();
         EnergySystemController energy = EnergyHud(false);
         CollapseSfxController sfx = Add<CollapseSfxController>("Sfx");
         FBManager fb = Add<FBManager>("FB");
@@ -118,14 +121,20 @@ public static class Scenes {
         ui.blackBGBackground = Add<Image>("BlackBG");
         fb.collapseCore = core;
 
-        TimerDisplayController timer = Add<TimerDisplayController>("Timer", null, -700, 450);
+        // The clock and Pause slide out to the left of the screen's left edge.
+        Transform leftEdge = Obj("LeftEdge", null, -960).transform;
+        TimerDisplayController timer = Add<TimerDisplayController>("Timer", leftEdge, 260, 450);
         TimerDisplayTweenController timerTween = timer.gameObject.AddComponent<TimerDisplayTweenController>();
         timer.collapseCore = core;
         timer.timerDisplayTweenController = timerTween;
-        timer.starFill1 = StarFill("StarFill1", timer.transform);
-        timer.starFill2 = StarFill("StarFill2", timer.transform);
-        timer.starFill3 = StarFill("StarFill3", timer.transform);
+        timerTween.clock = Obj("Clock", timer.transform).transform;
+        timer.clockHandle = Obj("clockHandle", timerTween.clock).transform;
+        timer.starFill1 = StarFill("StarFill1", timerTween.clock);
+        timer.starFill2 = StarFill("StarFill2", timerTween.clock);
+        timer.starFill3 = StarFill("StarFill3", timerTween.clock);
         Fill(timer);
+        Button pauseButton = Btn("Pause", leftEdge);
+        timerTween.settingsButon = pauseButton.transform;
         ui.timerDisplayTweenController = timerTween;
 
         WinPopupController win = Add<WinPopupController>("WinPopup");
@@ -171,11 +180,10 @@ public static class Scenes {
         lose.resetButton = Btn("Retry", lose.holder, lose.OnRetryButtonClicked);
         lose.disabledResetButton = Btn("DisabledRetry", lose.holder, lose.OnRetryButtonClicked);
         Btn("LevelSelect", lose.holder, lose.OnLevelSelectButtonClicked);
+        Btn("GetEnergy", lose.holder, lose.ShowEnergySystem);
         Fill(lose, lose.holder);
         lose.failedText.text = "Level Failed!";
-        SettingsPopupController pause = Settings(lose);
-        timerTween.settingsButon = Btn("Pause", null, pause.Show).transform;
-        Fill(timerTween);
+        pauseButton.onClick.AddListener(Settings(lose).Show);
 
         TriggerCounter loseCounter = Add<TriggerCounter>("LoseCounter");
         loseCounter.id = "lose";
@@ -200,6 +208,7 @@ public static class Scenes {
         core.OnTimerOut = Event(() => lose.Show(false), sfx.OnTimerDeplete);
         ui.OnBlockLandedEvent = Event(sfx.PlayBlockLandedSFX);
         ui.OnBlocksIntroCompleteEvent = Event(tutorial.TutorialCheck);
+        Popup();
     }
 
     static void TestEnergyScene() {
@@ -232,9 +241,11 @@ public static class Scenes {
 
     // PARTS SHARED BY SCENES //
 
-    // GameCore and the debugger, kept across scenes: a copy in a later scene removes itself.
+    // GameCore and the debugger, kept across scenes: a copy in a later scene removes itself. The scene's
+    // playlist controller starts the music.
     static void Core() {
         Add<GameCore>("GameCore");
+        Add<PlaylistController>("PlaylistController");
         if (!KCDebugger.isAvailable()) return;
         KCDebugger debugger = Add<KCDebugger>("KCDebugger");
         Transform panel = Obj("DebugPanel", debugger.transform, 0, 0, false).transform;
@@ -264,6 +275,7 @@ public static class Scenes {
         energy.targetPosition = new Vector2(0, 100);
         energy.energyRefillTimeHolder = Obj("RefillTime", energy.transform);
         energy.energyRefillTimeText = Label("refillTime", energy.energyRefillTimeHolder.transform);
+        energy.particle = Add<ParticleSystem>("EmptyEnergyParticle", energy.transform).gameObject;
         Fill(energy);
         energy.holder.SetActive(showHolder);
         WatchUnityAds ads = Add<WatchUnityAds>("Ads", energy.holder.transform);
@@ -280,8 +292,8 @@ public static class Scenes {
     static SettingsPopupController Settings(LosePopupController lose) {
         SettingsPopupController settings = Add<SettingsPopupController>("SettingsPopup");
         settings.hidePosition = -1500;
-        settings.holder = Obj("SettingsHolder", settings.transform, 0, 0, false).transform;
         settings.clickBlocker = Obj("ClickBlocker", settings.transform, 0, 0, false);
+        settings.holder = Obj("SettingsHolder", settings.transform, 0, 0, false).transform;
         settings.losePopupController = lose;
         settings.sfxToggle = Tgl("SFX", settings.holder, settings.SFXToggle);
         settings.musicToggle = Tgl("Music", settings.holder, settings.MusicToggle);

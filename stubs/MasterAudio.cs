@@ -1,6 +1,6 @@
 // Stand-in for the MasterAudio plug-in (DarkTonic.MasterAudio), a plain audio stand-in: PlaySound prints
 // "♪ name" unless its group is muted; a group exists once named; muting and the playlist keep a state
-// that the host shows.
+// that the host shows; a scene's PlaylistController starts the playlist when the scene loads.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,7 @@ namespace DarkTonic.MasterAudio {
         static readonly Dictionary<string, MasterAudioGroup> groups = new Dictionary<string, MasterAudioGroup>();
 
         public static bool PlaylistMuted { get; private set; }
-        public static bool PlaylistStopped { get; private set; }
+        public static bool PlaylistStopped { get; internal set; }
 
         public static IEnumerable<MasterAudioGroup> Groups { get { return groups.Values; } }
 
@@ -42,5 +42,9 @@ namespace DarkTonic.MasterAudio {
             PlaylistMuted = false;
             PlaylistStopped = false;
         }
+    }
+
+    public class PlaylistController : UnityEngine.MonoBehaviour {
+        void Awake() { MasterAudio.PlaylistStopped = false; }
     }
 }

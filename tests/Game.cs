@@ -8,13 +8,15 @@ using Xunit;
 
 // Starts the game from nothing as the host does, and runs the player's typed commands.
 static class Game {
-    public const string WinLevelOne = "wait 3.5;block 0 1;block 0 1;wait 1;block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5;block 1 0;block 1 0;wait 1.5;block 0 0;block 0 0";
+    public const string PastTutorial = "wait 3.5;tap TutorialContinue;wait 0.3";
+    public const string WinLevelOne = PastTutorial + ";block 0 1;block 0 1;wait 1;block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5;block 1 0;block 1 0;wait 1.5;block 0 0;block 0 0";
 
     public static void Start(string scene, int level = 1, Action before = null) {
         Engine.Reset();
         foreach (string name in new[] { "playerProperties", "gameSettings" }) {
             typeof(GameCore).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
+        typeof(KCDebugger).GetProperty("instance").SetValue(null, null);
         CollapseCore.currentLevelNumber = level;
         if (before != null) before();
         Scenes.Register();

@@ -4,14 +4,15 @@ using UnityEngine;
 using Xunit;
 
 public class GameplayTests {
-    const string LoseLevelOne = "wait 3.5;block 0 1;block 0 1;wait 1;block 2 1;block 2 1;wait 1;block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5;block 2 0;block 2 0;wait 1.5";
+    const string LoseLevelOne = Game.PastTutorial + ";block 0 1;block 0 1;wait 1;block 2 1;block 2 1;wait 1;block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5;block 2 0;block 2 0;wait 1.5";
 
     [Fact]
     public void BlocksDropInThenGroupsSelectCollapseFallAndColumnsCloseUp() {
         Game.Start("GameplayScene", 1);
         Assert.Contains("♪ Pop", Game.Run("wait 3.2"));
         Assert.True(Game.Find<CollapseCore>().isTimerOn);
-        Assert.Contains("  0: 0 1* 1*", Game.Run("block 0 2;look"));
+        Assert.Contains("No block to tap at 0 2", Game.Run("wait 0.3;block 0 2"));
+        Assert.Contains("  0: 0 1* 1*", Game.Run("tap TutorialContinue;wait 0.3;block 0 2;look"));
         Assert.Contains("♪ MoonGemCollects", Game.Run("block 0 2"));
         Assert.Contains("  0: 0\n", Game.Run("wait 1;look"));
         Game.Run("block 1 1;block 1 1;wait 1;block 2 0;block 2 0;wait 1.5");
@@ -40,8 +41,9 @@ public class GameplayTests {
         CollapseCore core = Game.Find<CollapseCore>();
         Game.Run("wait 3.1");
         Assert.Equal(3, core.GetStarLevel());
-        string hurry = Game.Run("wait 38");
-        Assert.Contains("♪ hurryup", hurry);
+        Assert.Contains("♪ hurryup", Game.Run("wait 37.2"));
+        Assert.NotEqual(Vector3.zero, Game.Named("Clock").transform.localPosition);
+        Game.Run("wait 0.8");
         Assert.Equal(2, core.GetStarLevel());
         Assert.Contains("StarFill3: 0% full", Game.Run("look"));
         Assert.InRange(Game.Find<TimerDisplayController>().clockHandle.localRotation.eulerAngles.z, 205, 220);
@@ -61,7 +63,7 @@ public class GameplayTests {
         Assert.Contains("levelHeaderText: LEVEL 1", lost);
         Assert.Contains("energyCostText: Energy Cost: 5", lost);
         Assert.Contains(SignBoardManager.LolanidoraLoseStrings, line => lost.Contains("lolanidoraText: " + line));
-        Assert.Contains("tap: Retry", lost);
+        Assert.Contains("Retry, LevelSelect, GetEnergy", lost);
         Game.Run("tap Retry;wait 1.1");
         Assert.Equal(15, GameCore.PlayerProperties.Energy);
         Assert.False(Game.Find<LosePopupController>().holder.gameObject.activeSelf);
@@ -74,12 +76,15 @@ public class GameplayTests {
         Assert.NotEqual(1f, Game.Named("pumpheart").transform.localScale.x);
         Assert.Equal("GameplayScene", Engine.CurrentScene);
         Assert.True(Game.Find<LosePopupController>().holder.gameObject.activeSelf);
+        Game.Run("tap GetEnergy;tap WatchAd");
+        Assert.Equal(5, GameCore.PlayerProperties.Energy);
     }
 
     [Fact]
     public void PausePopupGivesUpToTheLosePopup() {
         Game.Start("GameplayScene", 2);
-        Assert.Contains("SFX [on], Music [on]", Game.Run("wait 3.5;tap Pause;wait 0.6;look"));
+        Assert.Contains("tap: SFX [on], Music [on], Ad, CloseSettings, GiveUp\n", Game.Run("wait 3.5;tap Pause;wait 0.6;look"));
+        Assert.Contains("No block to tap at 0 0", Game.Run("block 0 0"));
         Game.Run("tap GiveUp;wait 1.1");
         Assert.Contains("failedText: Level Failed!", Game.Run("look"));
     }

@@ -16,7 +16,9 @@ public class LevelSelectTests {
         Assert.True(Game.Named("ScrollClouds").transform.position.y > -300);
         Game.Run("tap Level3;wait 0.5");
         Assert.False(PlayGamePopUpController.Instance.holder.gameObject.activeSelf);
-        Assert.Contains("level 2: open\n", Game.Run("tap Settings;wait 0.6;look"));
+        string settings = Game.Run("tap Settings;wait 0.6;look");
+        Assert.Contains("level 2: open\n", settings);
+        Assert.Contains("tap: SFX [on], Music [on], Ad, CloseSettings\n", settings);
         Assert.Contains("level 2: open, sparkling", Game.Run("tap CloseSettings;wait 0.6;look"));
         Game.Run("tap Back;wait 1.1");
         Assert.Equal("Title", Engine.CurrentScene);
@@ -28,6 +30,7 @@ public class LevelSelectTests {
         string popup = Game.Run("wait 0.1;tap Level2;wait 0.4;look");
         Assert.Contains("levelText: Level 2", popup);
         Assert.Contains("energyCostText: Energy Cost: 5", popup);
+        Assert.Contains("tap: Play, Close\n", popup);
         Assert.Contains("heartReduceText: 5", Game.Run("tap Play;look"));
         Assert.Equal(15, GameCore.PlayerProperties.Energy);
         Game.Run("wait 1.5");
@@ -37,11 +40,10 @@ public class LevelSelectTests {
 
     [Fact]
     public void WithTooLittleEnergyPlayIsDisabledAndShowsTheGenericPopup() {
-        Game.Start("LevelSelect", 1, () => GameCore.PlayerProperties.Energy = 4);
+        Game.Start("LevelSelect", 1, () => PlayerPrefs.SetInt("Energy", 4));
         string popup = Game.Run("wait 0.1;tap Level1;wait 0.4;look");
-        Assert.Equal(Color.red, PlayGamePopUpController.Instance.energyCostText.color);
-        Assert.Contains("DisabledPlay", popup);
-        Assert.DoesNotContain(" Play,", popup);
+        Assert.Contains("energyCostText: Energy Cost: 5 (red)", popup);
+        Assert.Contains("tap: DisabledPlay, Close\n", popup);
         Assert.Contains("message: Not enough energy to play this level.", Game.Run("tap DisabledPlay;look"));
         Assert.DoesNotContain("message:", Game.Run("tap OK;look"));
         Game.Run("tap Close;wait 0.4");
@@ -72,7 +74,7 @@ public class LevelSelectTests {
 
     [Fact]
     public void AFinishedAdRewardsEnergyAndEachOtherAnswerRaisesItsOwnEvent() {
-        Game.Start("LevelSelect", 1, () => GameCore.PlayerProperties.Energy = 10);
+        Game.Start("LevelSelect", 1, () => PlayerPrefs.SetInt("Energy", 10));
         Assert.Contains("[ad shown]", Game.Run("wait 0.1;tap WatchAd"));
         Assert.Equal(15, GameCore.PlayerProperties.Energy);
         Advertisement.result = ShowResult.Skipped;
@@ -97,12 +99,10 @@ public class LevelSelectTests {
         Assert.Contains("Energy Full: Your energy is now full.", Game.Run("quit"));
 
         Game.Start("LevelSelect", 1, () => PlayerPrefs.SetInt("Energy", 0));
-        Game.Run("wait 0.1");
-        Assert.True(Game.Named("particle").activeSelf);
+        Assert.Contains("EmptyEnergyParticle: particles playing", Game.Run("wait 0.1;look"));
 
         Game.Start("LevelSelect", 1, () => PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-200).ToString()));
-        Assert.Contains("energyText: 20/20", Game.Run("wait 0.1;look"));
-        Assert.Equal(Color.green, Game.Named("energyText").GetComponent<UnityEngine.UI.Text>().color);
+        Assert.Contains("energyText: 20/20 (green)", Game.Run("wait 0.1;look"));
         Assert.DoesNotContain("[notification]", Game.Run("pause"));
     }
 }

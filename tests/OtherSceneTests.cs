@@ -11,7 +11,10 @@ public class OtherSceneTests {
         Game.Run("key F1");
         Assert.Contains("tap: BlockSteps [off], FreePlay [off], PreviousLevel, NextLevel, ResetLevel", Game.Run("look"));
         Engine.LoadScene("GameplayScene");
-        string shown = Game.Run("wait 3.5;look");
+        Game.Run("wait 1");
+        string reset = Game.Run("tap ResetLevel;wait 3.5;look");
+        Assert.Equal(12, reset.Split('\n').Count(line => line == "♪ Pop"));
+        string shown = Game.Run("look");
         Assert.Contains("debugLevel: 1", shown);
         Assert.Contains("debugTimer: timer: 01:32", shown);
 
@@ -35,15 +38,15 @@ public class OtherSceneTests {
     public void MatchThingIconsHighlightTheirGroupAndCollapseIt() {
         Game.Start("MatchThing");
         string shown = Game.Run("wait 0.1;look");
-        Assert.Contains("Icon0_1: id 1 step 5", shown);
+        Assert.Contains("Icon0_1: text 1, blue, id 1 step 5", shown);
         MatchThingIcon icon = Game.Named("Icon0_1").GetComponent<MatchThingIcon>();
         Assert.Equal(icon.iconType.color.r, icon.GetComponent<Image>().color.r);
         Assert.Equal("1", icon.text.text);
 
         string highlighted = Game.Run("tap Icon0_1;look");
         Assert.Equal(2, highlighted.Split('\n').Count(line => line.EndsWith("highlighted")));
-        Assert.Contains("Icon0_2: id 1 step 5, highlighted", highlighted);
-        Assert.Contains("Icon2_1: id 1 step 2\n", highlighted);
+        Assert.Contains("Icon0_2: text 1, blue, id 1 step 5, highlighted", highlighted);
+        Assert.Contains("Icon2_1: text 1, blue, id 1 step 2\n", highlighted);
 
         string collapsed = Game.Run("tap Icon0_2;look");
         Assert.DoesNotContain("Icon0_1", collapsed);

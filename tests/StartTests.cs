@@ -24,7 +24,7 @@ public class StartTests {
         Assert.Equal("Title", Engine.CurrentScene);
         Game.Run("wait 0.6");
         Assert.Equal("GameplayScene", Engine.CurrentScene);
-        Assert.Contains("levelText: Level 2", Game.Run("look"));
+        Assert.Contains("levelText: Level 2", Game.Run("wait 1.2;look"));
     }
 
     [Fact]
@@ -37,9 +37,10 @@ public class StartTests {
         Assert.True(tapText.color.a > 0.5f);
 
         Game.Run("tap Credits;wait 5");
-        Transform roll = Game.Named("credits").transform;
-        Assert.InRange(roll.localPosition.y, -300f, 300f);
-        Assert.True(roll.localPosition.y > -150);
+        Transform roll = Game.Named("CreditsPanel").transform;
+        Assert.InRange(roll.localPosition.y, 100f, 200f);
+        Game.Run("tap CloseCredits;wait 1;tap Credits;wait 5");
+        Assert.InRange(roll.localPosition.y, 100f, 200f);
         Game.Run("wait 6");
         Assert.True(roll.localPosition.y < 0);
         Assert.Contains("CloseCredits", Game.Run("look"));
