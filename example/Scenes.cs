@@ -1,6 +1,7 @@
 // The scenes that Unity would load, built in code with the objects, field values, prefabs and event wiring
 // that the Unity scenes hold. Build order: 0 Splash, 1 Title, 2 LevelSelect, 3 GameplayScene; TestEnergy
-// and MatchThing are started by name. Art is blank placeholder sprites.
+// and MatchThing are started by name. Art is blank placeholder sprites. Objects are drawn in the order
+// built: a popup's blocker stops the taps on what was built before it.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -51,7 +52,6 @@ public static class Scenes {
         Btn("CloseCredits", credits.transform, () => credits.gameObject.SetActive(false));
     }
 
-    // Drawn in the order built: a popup's blocker stops the taps on what was built before it.
     static void LevelSelect() {
         Core();
         Clouds();
