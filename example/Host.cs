@@ -15,13 +15,18 @@ public static class Host {
         switch (words[0].ToLowerInvariant()) {
             case "look": Look(); break;
             case "tap": Tap(string.Join(" ", words.Skip(1))); break;
-            case "block": Block(int.Parse(words[1]), int.Parse(words[2])); break;
-            case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "key":
-                Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+            case "block" when words.Length > 2 && int.TryParse(words[1], out int x) && int.TryParse(words[2], out int y): Block(x, y); break;
+            case "wait" when words.Length > 1 && float.TryParse(words[1], System.Globalization.NumberStyles.Float,
+                System.Globalization.CultureInfo.InvariantCulture, out float seconds): Wait(seconds); break;
+            case "key" when words.Length > 1 && Enum.TryParse(words[1], true, out KeyCode key):
+                Engine.PressKey(key);
                 Engine.Frame();
                 break;
-            case "pause": Engine.SendToAll("OnApplicationPause", true); break;
+            // The game goes to the background and comes back.
+            case "pause":
+                Engine.SendToAll("OnApplicationPause", true);
+                Engine.SendToAll("OnApplicationPause", false);
+                break;
             case "quit":
                 Engine.Quit();
                 return false;
@@ -71,7 +76,7 @@ public static class Host {
         List<GameObject> drawn = Engine.SceneObjects().Where(go => go.transform.parent == null)
             .OrderBy(go => go.GetComponent<KCDebugger>() != null)
             .SelectMany(go => go.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToList();
-        return drawn.Skip(drawn.FindLastIndex(go => Blockers.Contains(go.name)) + 1).ToList();
+        return drawn.Skip(drawn.FindLastIndex(go => Blockers.Contains(go.name) && Shown(go.transform)) + 1).ToList();
     }
 
     static List<Behaviour> Tappables() {

@@ -9,6 +9,7 @@ public class StartTests {
         string shown = Game.Run("wait 7.9;look");
         Assert.Contains("[analytics] openApp", shown);
         Assert.Contains("scene: Splash", shown);
+        Assert.Equal(3, Game.Run("block x;wait;key Nope").Split("Commands:").Length - 1);
         Assert.True(GameCore.GameSettings.SFX && GameCore.GameSettings.Music);
         GameCore core = GameCore.Instance;
 
