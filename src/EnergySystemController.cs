@@ -115,7 +115,8 @@ public class EnergySystemController : MonoBehaviour
 
     void OnApplicationPause(bool pauseStatus)
     {
-        LocalPushNotification();
+        if(pauseStatus)
+            LocalPushNotification();
     }
 
     void OnApplicationQuit()
@@ -125,8 +126,9 @@ public class EnergySystemController : MonoBehaviour
 
     public void LocalPushNotification()
     {
+        NPBinding.NotificationService.CancelAllLocalNotification();
         long missingEnergy = GameCore.PlayerProperties.MaxEnergy - GameCore.PlayerProperties.Energy;
-        long fireAfterSec = missingEnergy * 7 * 60;
+        long fireAfterSec = missingEnergy * 7 * 60 - GameCore.PlayerProperties.ElapsedSeconds;
 
         if(missingEnergy <= 0)
             return;

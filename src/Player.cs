@@ -1,6 +1,7 @@
 using UnityEngine;
 using Parse;
 using System;
+using System.Globalization;
 
 //namespace | Player [Central Data]
 public class Player : IPlayer {
@@ -229,18 +230,21 @@ public class Player : IPlayer {
       //Default Energy Value; And Current Energy
       energy = PlayerPrefs.GetInt("Energy", MaxEnergy);
       int remainingEnergy = MaxEnergy - energy;
-      int elapsedMinutes = (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"))).TotalMinutes;
+      DateTime lastCheckedTime = DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture);
+      int elapsedMinutes = (int)System.DateTime.Now.Subtract(lastCheckedTime).TotalMinutes;
       if (elapsedMinutes >= elapsedHealMinutes) {
         for (int i = 1; i <= remainingEnergy; i++) {
           if (elapsedMinutes >= elapsedHealMinutes) {
             //Reset Minutes
             elapsedMinutes -= elapsedHealMinutes;
+            lastCheckedTime = lastCheckedTime.AddMinutes(elapsedHealMinutes);
             energy++;
           }
         }
         PlayerPrefs.SetInt("Energy", energy);
+        //Keep The Minutes Already Healing Toward The Next Energy, Unless Full
+        PlayerPrefs.SetString("LastCheckedTime", (energy < MaxEnergy ? lastCheckedTime : DateTime.Now).ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
-        UpdateLastCheckedTime();
       }
       if (energy > MaxEnergy) {
         energy = MaxEnergy;
@@ -270,7 +274,7 @@ public class Player : IPlayer {
   public int MaxEnergy {
     get {
       int defaultMaxEnergy = 60;
-      if (GameCore.PlayerProperties.PlayerLevel < (BrivaLiaConfig.instance.levelRow.Count)) {
+      if (GameCore.PlayerProperties.PlayerLevel <= (BrivaLiaConfig.instance.levelRow.Count)) {
         defaultMaxEnergy = BrivaLiaConfig.instance.levelRow[GameCore.PlayerProperties.PlayerLevel - 1].maxEnergy;
       }
       return defaultMaxEnergy;
@@ -279,7 +283,7 @@ public class Player : IPlayer {
   #endregion MAX ENERGY 
   public int ElapsedSeconds {
     get {
-      int elapsedSeconds = (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"))).TotalSeconds;
+      int elapsedSeconds = (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture)).TotalSeconds;
       return elapsedSeconds;
     }
   }
@@ -342,7 +346,7 @@ public class Player : IPlayer {
     }
 
   private void UpdateLastCheckedTime() {
-    PlayerPrefs.SetString("LastCheckedTime", System.DateTime.Now.ToString());
+    PlayerPrefs.SetString("LastCheckedTime", System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
     PlayerPrefs.Save();
   }
   #endregion

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 public class TestEnergy : MonoBehaviour {
   public Text energyText;
@@ -22,8 +23,8 @@ public class TestEnergy : MonoBehaviour {
       UpdateLastCheckedTime();
       Debug.LogError("No Previous CheckedTime Creatint now!");
     }
-    dtYourDate = System.DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"));
-    noUpdatedElapsedMinutesText.text = string.Format("{0}", (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"))).TotalMinutes);
+    dtYourDate = System.DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture);
+    noUpdatedElapsedMinutesText.text = string.Format("{0}", (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture)).TotalMinutes);
   }
 
   void Update() {
@@ -36,7 +37,7 @@ public class TestEnergy : MonoBehaviour {
   //---------
   void GetEnergy() {
     int remainingEnergy = maxEnergy - energy;
-    elapsedMinutes = (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"))).TotalMinutes;
+    elapsedMinutes = (int)System.DateTime.Now.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture)).TotalMinutes;
     if (elapsedMinutes >= healMinutes) {
       for (int i = 1; i <= remainingEnergy; i++) {
         if (elapsedMinutes >= healMinutes) {
@@ -53,8 +54,9 @@ public class TestEnergy : MonoBehaviour {
     energy++;
   }
   void UpdateLastCheckedTime() {
-    PlayerPrefs.SetString("LastCheckedTime", System.DateTime.Now.ToString());
+    //Keep The Minutes Already Healing Toward The Next Energy, Unless Full
+    PlayerPrefs.SetString("LastCheckedTime", System.DateTime.Now.AddMinutes(energy < maxEnergy ? -elapsedMinutes : 0).ToString(CultureInfo.InvariantCulture));
     PlayerPrefs.Save();
-    dtYourDate = System.DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"));
+    dtYourDate = System.DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture);
   }
 }

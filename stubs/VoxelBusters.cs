@@ -1,5 +1,5 @@
 // Stand-in for the device notifications of VoxelBusters' Native Plugins: ScheduleLocalNotification
-// prints its date and text.
+// prints its date and text, CancelAllLocalNotification how many waiting ones it cancels.
 using System;
 using System.Collections;
 
@@ -26,10 +26,18 @@ namespace VoxelBusters.NativePlugins {
     }
 
     public class NotificationService {
+        int waiting;
+
         public string ScheduleLocalNotification(CrossPlatformNotification notification) {
+            waiting++;
             Console.WriteLine("[notification] " + notification.FireDate.ToString("yyyy-MM-dd HH:mm:ss") + " "
                 + notification.AndroidProperties.ContentTitle + ": " + notification.AlertBody);
             return notification.FireDate.Ticks.ToString();
+        }
+
+        public void CancelAllLocalNotification() {
+            if (waiting > 0) Console.WriteLine("[notification] " + waiting + " cancelled");
+            waiting = 0;
         }
     }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -90,19 +92,21 @@ public class LevelSelectTests {
     public void EnergyRefillsEverySevenMinutesUpToTheMaximumAndLeavingWhenShortSchedulesTheNotification() {
         Game.Start("LevelSelect", 1, () => {
             PlayerPrefs.SetInt("Energy", 0);
-            PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-15).ToString());
+            PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-15).ToString(CultureInfo.InvariantCulture));
         });
         string shown = Game.Run("wait 0.1;look");
         Assert.Contains("energyText: 2/20", shown);
-        Assert.Matches("refillTime: (7:00|6:5[0-9])", shown);
-        Assert.Contains("[notification]", Game.Run("pause"));
-        Assert.Contains("Energy Full: Your energy is now full.", Game.Run("quit"));
+        Assert.Matches("refillTime: (6:00|5:5[0-9])", shown);
+        Assert.Single(Regex.Matches(Game.Run("pause"), "Energy Full: Your energy is now full."));
+        string quit = Game.Run("quit");
+        Assert.Contains("[notification] 1 cancelled", quit);
+        Assert.Contains("Energy Full: Your energy is now full.", quit);
 
         Game.Start("LevelSelect", 1, () => PlayerPrefs.SetInt("Energy", 0));
         Assert.Contains("EmptyEnergyParticle: particles playing", Game.Run("wait 0.1;look"));
 
-        Game.Start("LevelSelect", 1, () => PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-200).ToString()));
+        Game.Start("LevelSelect", 1, () => PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-200).ToString(CultureInfo.InvariantCulture)));
         Assert.Contains("energyText: 20/20 (green)", Game.Run("wait 0.1;look"));
-        Assert.DoesNotContain("[notification]", Game.Run("pause"));
+        Assert.DoesNotContain("Energy Full", Game.Run("pause"));
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,11 +57,11 @@ public class OtherSceneTests {
 
     [Fact]
     public void TestEnergyCountsEnergyBackAsMinutesPass() {
-        Game.Start("TestEnergy", 1, () => PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-15).ToString()));
+        Game.Start("TestEnergy", 1, () => PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-15).ToString(CultureInfo.InvariantCulture)));
         string shown = Game.Run("wait 0.1;look");
         Assert.Contains("energyText: Energy: 5/10", shown);
         Assert.Contains("noUpdatedElapsedMinutesText: 15", shown);
-        Assert.Contains("elapsedMinutesText: 0", shown);
-        Assert.Contains("previousTimeText: " + DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime")), shown);
+        Assert.Contains("elapsedMinutesText: 1", shown);
+        Assert.Contains("previousTimeText: " + DateTime.Parse(PlayerPrefs.GetString("LastCheckedTime"), CultureInfo.InvariantCulture), shown);
     }
 }

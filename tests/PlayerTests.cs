@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
@@ -13,12 +14,23 @@ public class PlayerTests {
     public void EnergyComesBackOneEverySevenMinutesUpToTheMaximum() {
         IPlayer player = Player(() => {
             PlayerPrefs.SetInt("Energy", 10);
-            PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-22).ToString());
+            PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddMinutes(-22).ToString(CultureInfo.InvariantCulture));
         });
         Assert.Equal(13, player.Energy);
         Assert.Equal(13, player.Energy);
-        PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddDays(-1).ToString());
+        Assert.InRange(player.ElapsedSeconds, 60, 62);
+        PlayerPrefs.SetString("LastCheckedTime", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
         Assert.Equal(20, player.Energy);
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        try {
+            player = Player(() => PlayerPrefs.SetInt("Energy", 15));
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            Assert.Equal(15, player.Energy);
+        } finally {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -53,7 +65,7 @@ public class PlayerTests {
         Assert.Equal(BrivaLiaConfig.instance.levelRow[rows - 2].maxEnergy, player.MaxEnergy);
         Assert.Equal((int)BrivaLiaConfig.instance.levelRow[rows - 1].starsNeeded, player.LevelUpRequiredStar);
         player.PlayerLevel = rows;
-        Assert.Equal(60, player.MaxEnergy);
+        Assert.Equal(BrivaLiaConfig.instance.levelRow[rows - 1].maxEnergy, player.MaxEnergy);
         Assert.Equal(12, player.LevelUpRequiredStar);
     }
 
