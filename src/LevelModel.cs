@@ -168,7 +168,7 @@ public class LevelModel {
                     continue;
                 }
 
-                if (blockNodes[j].destroyOnce) {
+                if (j < blockNodes.Count && blockNodes[j].destroyOnce) {
                     continue;
                 }
 
@@ -244,7 +244,7 @@ public class LevelModel {
 
                         List<int> possibleBlocks = new List<int>();
                         for (int j = 0; j < maxTypes; j++) {
-                            if (blockNodes[j].destroyOnce) {
+                            if (j < blockNodes.Count && blockNodes[j].destroyOnce) {
                                 continue;
                             }
                             possibleBlocks.Add(j);
@@ -332,7 +332,7 @@ public class LevelModel {
 
                     List<int> possibleBlocks = new List<int>();
                     for (int j = 0; j < maxTypes; j++) {
-                        if (blockNodes[j].destroyOnce) {
+                        if (j < blockNodes.Count && blockNodes[j].destroyOnce) {
                             continue;
                         }
                         possibleBlocks.Add(j);

@@ -75,6 +75,8 @@ public class ConfigTests {
         Assert.Equal(first, second);
         Assert.DoesNotContain("1", first);
         Assert.Equal(new[] { 4, 5, 3, 6 }, level.levelData.Select(c => c.nodeList.Count));
+        LevelModel fresh = new LevelModel { levelShape = new List<int> { 4, 5, 3, 6 } };
+        Assert.Equal(new[] { 4, 5, 3, 6 }, fresh.RandomizeLevelData().Select(c => c.nodeList.Count));
 
         LevelModel duplicate = LevelModel.Duplicate(level);
         duplicate.levelData[0].nodeList.Clear();
