@@ -169,7 +169,7 @@ public class CharactersWinAnimationController : MonoBehaviour
     {
         alden.GetComponent<CharacterAnimationController>().characterAnimator.SetBool("isPushed", true);
         yaya.GetComponent<CharacterAnimationController>().characterAnimator.SetBool("isPushed", true);
-        alden.DOLocalMoveX(aldenAnimationController.initialXPosition, 1).OnComplete(SetAldenPosition).SetEase(Ease.Linear).OnComplete(Sit);
+        alden.DOLocalMoveX(aldenAnimationController.initialXPosition, 1).OnComplete(() => { SetAldenPosition(); Sit(); }).SetEase(Ease.Linear);
         yaya.DOLocalMoveX(yayadubAnimationController.initialXPosition, 1).OnComplete(SetYayaPosition).SetEase(Ease.Linear);
     }
 

@@ -18,6 +18,8 @@ public class CollapseSfxController : MonoBehaviour
             MasterAudio.MuteGroup("Popup");
             MasterAudio.MuteGroup("You Lose");
             MasterAudio.MuteGroup("You Win");
+            MasterAudio.MuteGroup("alarmclock");
+            MasterAudio.MuteGroup("clownlaugh");
         }
     }
 

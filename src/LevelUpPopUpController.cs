@@ -166,6 +166,7 @@ public class LevelUpPopUpController : MonoBehaviour {
 
 	public void DisableLightBG(){
 		lightBG.gameObject.SetActive (false);
+		DOTween.Kill (lightBG);
 	}
 
 	public void RotateLight1(){
